@@ -97,7 +97,7 @@ public class CarExternalInput : MonoBehaviour {
 		m_CarControl.brakeInput = 0;
 		m_CarControl.handbrakeInput = 0;
 		m_CarControl.gearInput = 1;
-		// Audio stays silent until the start button raises it.
+		// Audio stays silent until the start button, or the restart path after a reset, raises it.
 		AudioListener.volume = 0;
 		
 		
@@ -248,10 +248,11 @@ public class CarExternalInput : MonoBehaviour {
     		output.text = "FirstRun";
     	}else if(restarts == 1 && tc == 1){
     		// On a reload the start screen does not sit at x = 0, so the game resumes straight
-    		// into driving with normal time.
+    		// into driving with normal time and sound.
     		if(startScreen.transform.position.x != 0){
     			SetPositionX(touchControls, 0);
     			Time.timeScale = 1.0f;
+    			AudioListener.volume = 1;
     			output.text = "Restart";
     		}
     	}

@@ -129,6 +129,7 @@ public class JobTests
 		Assert.Equal("Restart", Host.input.output.text);
 		Assert.Equal(0, X(Host.input.touchControls));
 		Assert.Equal(1, Time.timeScale);
+		Assert.Equal(1, AudioListener.volume);
 	}
 	
 	[Fact]
