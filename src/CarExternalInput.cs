@@ -130,73 +130,57 @@ public class CarExternalInput : MonoBehaviour {
 		// Each full-screen image gets the display size in pixels and is offset by minus half,
 		// centring it on its position. A 1280×720 display gives an inset of (-640, -360, 1280,
 		// 720). Integer division drops the half pixel on odd sizes.
-		var F = width;
 		inset = startImage.pixelInset;
-		inset.width = F;
+		inset.width = width;
 		startImage.pixelInset = inset;
-		F = height;
 		inset = startImage.pixelInset;
-		inset.height = F;
+		inset.height = height;
 		startImage.pixelInset = inset;
-		F = -1*(width/2);
 		inset = startImage.pixelInset;
-		inset.x = F;
+		inset.x = -1*(width/2);
 		startImage.pixelInset = inset;
-		F = -1*(height/2);
 		inset = startImage.pixelInset;
-		inset.y = F;
+		inset.y = -1*(height/2);
 		startImage.pixelInset = inset;
 		
 		
-		F = width;
 		inset = pauseImage.pixelInset;
-		inset.width = F;
+		inset.width = width;
 		pauseImage.pixelInset = inset;
-		F = height;
 		inset = pauseImage.pixelInset;
-		inset.height = F;
+		inset.height = height;
 		pauseImage.pixelInset = inset;
-		F = -1*(width/2);
 		inset = pauseImage.pixelInset;
-		inset.x = F;
+		inset.x = -1*(width/2);
 		pauseImage.pixelInset = inset;
-		F = -1*(height/2);
 		inset = pauseImage.pixelInset;
-		inset.y = F;
+		inset.y = -1*(height/2);
 		pauseImage.pixelInset = inset;
 		
-		F = width;
 		inset = aboutImage.pixelInset;
-		inset.width = F;
+		inset.width = width;
 		aboutImage.pixelInset = inset;
-		F = height;
 		inset = aboutImage.pixelInset;
-		inset.height = F;
+		inset.height = height;
 		aboutImage.pixelInset = inset;
-		F = -1*(width/2);
 		inset = aboutImage.pixelInset;
-		inset.x = F;
+		inset.x = -1*(width/2);
 		aboutImage.pixelInset = inset;
-		F = -1*(height/2);
 		inset = aboutImage.pixelInset;
-		inset.y = F;
+		inset.y = -1*(height/2);
 		aboutImage.pixelInset = inset;
 		
-		F = width;
 		inset = controlsImage.pixelInset;
-		inset.width = F;
+		inset.width = width;
 		controlsImage.pixelInset = inset;
-		F = height;
 		inset = controlsImage.pixelInset;
-		inset.height = F;
+		inset.height = height;
 		controlsImage.pixelInset = inset;
-		F = -1*(width/2);
 		inset = controlsImage.pixelInset;
-		inset.x = F;
+		inset.x = -1*(width/2);
 		controlsImage.pixelInset = inset;
-		F = -1*(height/2);
 		inset = controlsImage.pixelInset;
-		inset.y = F;
+		inset.y = -1*(height/2);
 		controlsImage.pixelInset = inset;
 	}
 	
