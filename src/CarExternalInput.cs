@@ -101,10 +101,10 @@ public class CarExternalInput : MonoBehaviour {
 		AudioListener.volume = 0;
 		
 		
-		AndroidJavaClass metrics = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+		AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
 		AndroidJavaClass dm = new AndroidJavaClass("android.util.DisplayMetrics");
 		AndroidJavaObject d = new AndroidJavaObject("android.util.DisplayMetrics");
-		AndroidJavaObject obj_Activity = metrics.GetStatic<AndroidJavaObject>("currentActivity");
+		AndroidJavaObject obj_Activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
 	 
 		AndroidJavaObject obj_WindowManager = obj_Activity.Call<AndroidJavaObject>("getWindowManager");
    		AndroidJavaObject obj_Display = obj_WindowManager.Call<AndroidJavaObject>("getDefaultDisplay");
